@@ -253,12 +253,14 @@ namespace melneNor
 			// 
 			// mXShowGrid
 			// 
+			this.mXShowGrid.Checked = true;
 			this.mXShowGrid.Index = 4;
 			this.mXShowGrid.Text = "Grid";
 			this.mXShowGrid.Click += new System.EventHandler(this.mXGrid_Click);
 			// 
 			// mXShowLegend
 			// 
+			this.mXShowLegend.Checked = true;
 			this.mXShowLegend.Index = 5;
 			this.mXShowLegend.Text = "Legend";
 			this.mXShowLegend.Click += new System.EventHandler(this.mXShowLegend_Click);
@@ -282,6 +284,7 @@ namespace melneNor
 			// 
 			// mXAutoScale
 			// 
+			this.mXAutoScale.Checked = true;
 			this.mXAutoScale.Index = 6;
 			this.mXAutoScale.Text = "AutoScale";
 			this.mXAutoScale.Click += new System.EventHandler(this.mXAutoScale_Click);
@@ -1412,6 +1415,7 @@ namespace melneNor
 			// untouched.
 			gd = dd;
 			fAuto = false;
+			mXAutoScale.Checked = false;
 		}
 		/// <summary>
 		/// Gets minumum and maximum axis values.
@@ -1622,13 +1626,13 @@ namespace melneNor
 
 		private void mXGrid_Click(object sender, System.EventArgs e)
 		{
-			XtraShowGrid = !mXShowGrid.Checked;
+			XtraShowGrid = !showGrid;
 			DrawAll();
 		}
 
 		private void mXShowLegend_Click(object sender, System.EventArgs e)
 		{
-			XtraShowLegend = !mXShowLegend.Checked;
+			XtraShowLegend = !showLegend;
 			DrawAll();
 		}
 
@@ -2136,7 +2140,7 @@ namespace melneNor
 
 		private void mXAutoScale_Click(object sender, System.EventArgs e)
 		{
-			XtraAutoScale = !mXAutoScale.Checked;
+			XtraAutoScale = !fAuto;
 			DrawAll();
 		}
 
@@ -2200,9 +2204,11 @@ namespace melneNor
 		/// <param name="width">width of the graph</param>
 		public void SaveImage(string fileName, ImageFormat format, int height, int width)
 		{
-			// Parameters come height first. bm and im are left at the requested size.
+			// Parameters come height first. The control's own image and plot area are rendered
+			// again afterwards, so paint, GetImage and zooming keep the control's size.
 			RedrawGraph(width, height);
 			bm.Save(fileName,format);
+			RedrawGraph(Width, Height);
 		}
 		#endregion
 

@@ -3,7 +3,9 @@ namespace melneNor.Tests
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
 	using System.Drawing.Imaging;
+	using System.Drawing.Printing;
 	using System.IO;
+	using System.Reflection;
 	using Xunit;
 
 	public class ImageTests
@@ -40,6 +42,28 @@ namespace melneNor.Tests
 				Assert.Equal(new Size(400, 300), chart.Graph.GetImage().Size);
 			}
 			File.Delete(file);
+		}
+
+		[Fact]
+		public void PrintPageDrawsTheChartScaledToThePageKeepingItsAspectRatio()
+		{
+			using (Chart chart = Plotted())
+			using (Bitmap page = new Bitmap(1000, 1000))
+			using (Graphics graphics = Graphics.FromImage(page))
+			{
+				graphics.Clear(Color.Black);
+				PrintPageEventArgs args = new PrintPageEventArgs(graphics, new Rectangle(0, 0, 1000, 1000),
+					new Rectangle(0, 0, 1000, 1000), null);
+				typeof(XYGraph).GetMethod("printPage", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(chart.Graph, new object[] { null, args });
+				// 400x300 scaled by 2.5 is 1000x750, centered vertically from row 125 to 875.
+				int black = Color.Black.ToArgb(), white = Color.White.ToArgb();
+				Assert.Equal(black, page.GetPixel(2, 120).ToArgb());
+				Assert.Equal(white, page.GetPixel(2, 130).ToArgb());
+				Assert.Equal(white, page.GetPixel(997, 870).ToArgb());
+				Assert.Equal(black, page.GetPixel(997, 880).ToArgb());
+				Assert.NotEmpty(Chart.Find(page, Color.Red));
+			}
 		}
 	}
 }

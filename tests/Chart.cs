@@ -68,8 +68,8 @@ namespace melneNor.Tests
 		}
 
 		/// <summary>
-		/// The columns that hold a vertical line of the given color, at least a third of the
-		/// image high.
+		/// The columns with more pixels of the given color than a sixth of the image height: the
+		/// vertical lines of that color, dotted or solid.
 		/// </summary>
 		public static int[] LineColumns(Bitmap image, Color color)
 		{

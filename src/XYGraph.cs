@@ -1275,9 +1275,12 @@ namespace melneNor
 									if ((pointtype != 2 && actGraph.visibleNormal) 
 										|| (pointtype == 2 && actGraph.visibleSpecial))
 									{
-										if (tempx >= gd.minX && getPixelPosition(tempx,tempy, out intx, out inty)
-											&& intx < graphbounds.Width && inty < graphbounds.Height)
+										if (tempx >= gd.minX && getPixelPosition(tempx,tempy, out intx, out inty))
 										{
+											// maxX and minY map to Width and Height, one past the bitmap, so
+											// points there are drawn on the last column or row.
+											intx = Math.Min(intx, graphbounds.Width - 1);
+											inty = Math.Min(inty, graphbounds.Height - 1);
 											intx += threedcorrection;
 											inty += threedcorrection;
 

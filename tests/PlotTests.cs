@@ -52,6 +52,45 @@ namespace melneNor.Tests
 		}
 
 		[Fact]
+		public void PointsOnTheRightAndBottomEdgesAreDrawnOnTheLastColumnAndRow()
+		{
+			using (Chart chart = new Chart())
+			{
+				chart.Graph.XtraShowLegend = false;
+				// The dots are drawn last, over the line's ends.
+				int line = chart.Graph.AddGraph("line", DashStyle.Solid, Color.Red, 1, false);
+				int dots = chart.Graph.AddGraph("dots", DashStyle.Solid, Color.Blue, 1, true);
+				chart.Graph.AddValue(dots, 0f, 0f);
+				chart.Graph.AddValue(dots, 5f, 5f);
+				chart.Graph.AddValue(dots, 10f, 10f);
+				chart.Graph.AddValue(line, 0f, 0f);
+				chart.Graph.AddValue(line, 2f, 8f);
+				chart.Graph.AddValue(line, 10f, 2f);
+				Bitmap image = chart.Render();
+				Assert.Equal(new[] { 0f, 10f, 0f, 10f }, chart.Zoom());
+				var blue = Chart.Find(image, Color.Blue);
+				Point low = blue.OrderBy(p => p.X).First(), high = blue.OrderBy(p => p.X).Last();
+				Assert.True(high.X - low.X > image.Width/2 && low.Y - high.Y > image.Height/2);
+				Assert.Contains(blue, p => Math.Abs(2*p.X - low.X - high.X) <= 2 && Math.Abs(2*p.Y - low.Y - high.Y) <= 2);
+				// The line runs from the bottom-left corner up to (2, 8) and down to the right edge.
+				var red = Chart.Find(image, Color.Red);
+				Assert.InRange(red.Min(p => p.X), low.X, low.X + 1);
+				Assert.InRange(red.Max(p => p.X), high.X - 1, high.X);
+				Assert.InRange(red.Max(p => p.Y), low.Y - 1, low.Y);
+
+				// Leaving through the bottom edge, the line ends on the last row, where the dot
+				// at (0, 0) is.
+				chart.Graph.ClearGraph(line);
+				chart.Graph.AddValue(line, 2f, 5f);
+				chart.Graph.AddValue(line, 4f, -50f);
+				chart.Graph.SetMinMax(0f, 10f, 0f, 10f);
+				image = chart.Render();
+				low = Chart.Find(image, Color.Blue).OrderBy(p => p.X).First();
+				Assert.Equal(low.Y, Chart.Find(image, Color.Red).Max(p => p.Y));
+			}
+		}
+
+		[Fact]
 		public void SeriesAreClearedRemovedAndRecolored()
 		{
 			using (Chart chart = new Chart())

@@ -2285,11 +2285,15 @@ namespace melneNor
 				mXAutoScale.Checked = value;
 				if (!fAuto && !DesignMode && updated > 0)
 				{
-					float xmin = (float) System.Convert.ToDouble (InputBox.ShowInputBox ("Input X-min", gd.minX.ToString()));
-					float xmax = (float) System.Convert.ToDouble(InputBox.ShowInputBox ("Input X-max", gd.maxX.ToString())) ;
-					float ymin = (float) System.Convert.ToDouble(InputBox.ShowInputBox ("Input Y-min", gd.minY.ToString())) ;
-					float ymax = (float) System.Convert.ToDouble(InputBox.ShowInputBox ("Input Y-max", gd.maxY.ToString()));
-					SetMinMax(xmin,xmax,ymin,ymax);
+					// An answer that is not a number ends the prompts and keeps the shown limits.
+					float xmin, xmax, ymin, ymax;
+					if (float.TryParse(InputBox.ShowInputBox ("Input X-min", gd.minX.ToString()), out xmin)
+						&& float.TryParse(InputBox.ShowInputBox ("Input X-max", gd.maxX.ToString()), out xmax)
+						&& float.TryParse(InputBox.ShowInputBox ("Input Y-min", gd.minY.ToString()), out ymin)
+						&& float.TryParse(InputBox.ShowInputBox ("Input Y-max", gd.maxY.ToString()), out ymax))
+					{
+						SetMinMax(xmin,xmax,ymin,ymax);
+					}
 				}
 				DrawAll();
 			}

@@ -69,5 +69,20 @@ namespace melneNor.Tests
 				Assert.Equal(new[] { 1f, 9f, 2f, 3f }, chart.MinMax());
 			}
 		}
+
+		[Fact]
+		public void AutoScaleClickWithAnAnswerThatIsNotANumberKeepsTheShownLimits()
+		{
+			using (Chart chart = new Chart())
+			{
+				chart.Render();
+				float[] shown = chart.Zoom();
+				chart.Answer("1", "nine");
+				chart.Click("AutoScale");
+				Assert.Equal(new[] { "Input X-min", "Input X-max" }, chart.Prompts);
+				Assert.False(chart.Graph.XtraAutoScale);
+				Assert.Equal(shown, chart.Zoom());
+			}
+		}
 	}
 }

@@ -2195,6 +2195,12 @@ namespace melneNor
 		/// <param name="format">image format of file, i.e System.Drawing.Imaging.ImageFormat.BMP</param>
 		public void SaveImage(string fileName, ImageFormat format)
 		{
+			// Before the first paint, or after a change that has not been painted yet, there is no
+			// current image, so it is rendered at the control's size first.
+			if (bm == null)
+			{
+				RedrawGraph(Width, Height);
+			}
 			bm.Save(fileName,format);
 		}
 		/// <summary>

@@ -26,6 +26,8 @@ namespace melneNor.Tests
 			string file = Path.GetTempFileName();
 			using (Chart chart = Plotted())
 			{
+				// The change is not painted yet when the image is saved.
+				chart.Graph.XtraTitle = "saved";
 				chart.Graph.SaveImage(file, ImageFormat.Png);
 				using (Bitmap saved = new Bitmap(file))
 				{

@@ -628,22 +628,24 @@ namespace melneNor
 			int sy1 = (int)size.Height;
 			Rectangle res = new Rectangle(x1,y1,sx1,sy1);
 
+			SolidBrush brush = new SolidBrush(ForeColor);
 			switch(labeling)
 			{
 				case 'c':
-					g.DrawString(labelstring,Font,new SolidBrush(ForeColor),x1-sx1/2,y1);
+					g.DrawString(labelstring,Font,brush,x1-sx1/2,y1);
 					res.X = x1-sx1/2;
 					res.Width = sx1;
 					break;
 				case 'r':
-					g.DrawString(labelstring,Font,new SolidBrush(ForeColor),x1-sx1,y1);
+					g.DrawString(labelstring,Font,brush,x1-sx1,y1);
 					res.X = x1-sx1/2;
 					res.Width = sx1;
 					break;
 				case 'l':
-					g.DrawString(labelstring,Font,new SolidBrush(ForeColor),x1,y1);
+					g.DrawString(labelstring,Font,brush,x1,y1);
 					break;
 			}
+			brush.Dispose();
 			return res;
 		}
 
@@ -659,23 +661,25 @@ namespace melneNor
 			g.TranslateTransform(x1,y1);
 			g.RotateTransform (270);
 			x1 = y1 = 0;
+			SolidBrush brush = new SolidBrush(ForeColor);
 			switch(labeling)
 			{
 				case 'c':
-					g.DrawString(labelstring,Font,(Brush)new SolidBrush(ForeColor),x1-sx1/2,y1);
+					g.DrawString(labelstring,Font,brush,x1-sx1/2,y1);
 					res.X = x1 - sy1/2;
 					res.Width = sy1;
 					break;
 				case 'r':
-					g.DrawString(labelstring,Font,new SolidBrush(ForeColor),x1-sy1,y1);
+					g.DrawString(labelstring,Font,brush,x1-sy1,y1);
 					res.X = x1-sy1/2;
 					res.Width = sy1;
 					break;
 				case 'l':
-					g.DrawString(labelstring,Font,new SolidBrush(ForeColor),x1,y1);
+					g.DrawString(labelstring,Font,brush,x1,y1);
 					break;
 			}
 			g.EndContainer(gcontainer);
+			brush.Dispose();
 			return res;
 		}
 
@@ -693,7 +697,9 @@ namespace melneNor
 		{
 			try
 			{
-				// Limits only ever grow here. Removing or clearing points does not shrink them.
+				// The series is looked up first, so a point for a graph that does not exist widens no
+				// limit. Limits only ever grow here. Removing or clearing points does not shrink them.
+				GraphSeries series = (GraphSeries)graphs[g];
 				if (autoLimits)
 				{
 					ad.dataMinX = (x < ad.dataMinX) ? x : ad.dataMinX;
@@ -703,7 +709,7 @@ namespace melneNor
 					ad.minY = (y < ad.minY) ? y : ad.minY;
 					ad.maxY = (y > ad.maxY) ? y : ad.maxY;
 				}
-				((GraphSeries)graphs[g]).AddPoint(x,x,y,'\0',ad.dataMinX);
+				series.AddPoint(x,x,y,'\0',ad.dataMinX);
 			} 
 			catch (System.Exception)
 			{
@@ -2030,6 +2036,7 @@ namespace melneNor
 			{
 				drawLegend(g);
 			}
+			g.Dispose();
 			// im is set last, so it always refers to a finished image.
 			im = bm;
 		}

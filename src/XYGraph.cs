@@ -49,7 +49,7 @@ namespace melneNor
 		private Pen drawingpen;
 		private Rectangle graphbounds, boundsbox;
 		private Rectangle cbounds;
-		private bool firsttime;
+		private bool dragging;
 		private Color gridcolor;
 
 		/// <summary>
@@ -62,7 +62,7 @@ namespace melneNor
 		private int fmousept_x;
 		private int fmousept_y;
 		private bool ZoomedIn;
-		private bool SaveToFile;
+		private bool bandSelected;
 		private int x1;
 		private int y1;
 		private float xstep;
@@ -323,7 +323,7 @@ namespace melneNor
 		{
 			fmousept_x = e.X;
 			fmousept_y = e.Y;
-			SaveToFile = false;
+			bandSelected = false;
 
 			if (e.Button == MouseButtons.Right)
 			{
@@ -356,20 +356,20 @@ namespace melneNor
 			}
 			// Marks a left-button drag as started. MouseMove draws the band only while this is
 			// set.
-			firsttime = true;
+			dragging = true;
 		}
 
 		private void XYGraph_MouseMove(object sender,
 			System.Windows.Forms.MouseEventArgs e)
 		{
-			if (!firsttime)
+			if (!dragging)
 			{
 				return;
 			}
 
-			Rectangle rectangle1 = new Rectangle(fmousept_x,fmousept_y,
+			Rectangle band = new Rectangle(fmousept_x,fmousept_y,
 				e.X-fmousept_x,e.Y-fmousept_y);
-			SaveToFile = fRubberBand(rectangle1);
+			bandSelected = fRubberBand(band);
 		}
 
 		private void XYGraph_MouseUp(object sender,
@@ -378,11 +378,11 @@ namespace melneNor
 			// A release left or above the control cancels the drag without zooming.
 			if (e.X < 0 || e.Y < 0 )
 			{
-				firsttime = false;
+				dragging = false;
 				return;
 			}
 
-			if (SaveToFile)
+			if (bandSelected)
 			{
 				// Pixel y grows downward, so (minx, maxy) is the lower-left corner and yields the
 				// smaller data values.
@@ -403,7 +403,7 @@ namespace melneNor
 					DrawAll();
 				}
 			}
-			firsttime = false;
+			dragging = false;
 			rubberband = false;
 		}
 
@@ -1453,21 +1453,21 @@ namespace melneNor
 		/// drawn before the new one, and cbounds must always hold the last frame drawn. Boxes under
 		/// 2 pixels are ignored and the rest is clamped to the plot area.
 		/// </summary>
-		private bool fRubberBand(Rectangle rectangle1)
+		private bool fRubberBand(Rectangle band)
 		{
 			Rectangle maxbox = default(Rectangle);
-			if (rectangle1.Left > rectangle1.Right)
+			if (band.Left > band.Right)
 			{
-				maxbox.X = rectangle1.Right;
-			}else maxbox.X = rectangle1.Left;
+				maxbox.X = band.Right;
+			}else maxbox.X = band.Left;
 
-			if (rectangle1.Top > rectangle1.Bottom)
+			if (band.Top > band.Bottom)
 			{
-				maxbox.Y = rectangle1.Bottom;
-			}else maxbox.Y = rectangle1.Top;
+				maxbox.Y = band.Bottom;
+			}else maxbox.Y = band.Top;
 
-			maxbox.Width = Math.Abs(rectangle1.Width);
-			maxbox.Height = Math.Abs(rectangle1.Height);
+			maxbox.Width = Math.Abs(band.Width);
+			maxbox.Height = Math.Abs(band.Height);
 
 			if (maxbox.Width < 2 || maxbox.Height < 2)
 			{

@@ -814,7 +814,7 @@ namespace melneNor
 			}
 			// Later series move down one index.
 			graphs.RemoveAt(g);
-			updateMinMax();
+			remapPointFlags();
 			if (graphs.Count == 0)
 			{
 				clearLimits();
@@ -854,7 +854,7 @@ namespace melneNor
 
 		#endregion
 
-		#region getPixelPosition, getValue, getLabel
+		#region getPixelPosition, getValue, getCrossing
 
 		/// <summary>
 		/// Maps a data point to a pixel relative to the plot area's top-left corner, with y growing
@@ -999,11 +999,11 @@ namespace melneNor
 
 		/// <summary>
 		/// Replaces (ux, uy) with the point where the line through (x, y) and (ux, uy) meets the
-		/// horizontal line y = label. Example: (2, 4) and (0, 0) with label 2 gives (1, 2). A
+		/// horizontal line y = lineY. Example: (2, 4) and (0, 0) with lineY 2 gives (1, 2). A
 		/// horizontal segment never crosses, so it returns false and leaves both unchanged.
 		/// </summary>
-		private bool getLabel(float x, float y, ref float ux, 
-			ref float uy, float label)
+		private bool getCrossing(float x, float y, ref float ux, 
+			ref float uy, float lineY)
 		{
 			if (Math.Abs(y-uy) < 0.00000001)
 			{
@@ -1012,12 +1012,12 @@ namespace melneNor
 			// A vertical segment crosses at its own x, so only uy moves.
 			if (Math.Abs(x-ux) < 0.00000001)
 			{
-				uy = label;
+				uy = lineY;
 				return true;
 			}
 			float D = (y-uy)/(x-ux);
 			float A = y - D*x;
-			uy = label;
+			uy = lineY;
 			ux = (uy-A)/D;
 			return true;
 		}
@@ -1187,7 +1187,7 @@ namespace melneNor
 
 					actGraph.GetDisplayInfo(out graphlabel, out graph_type,
 						out graphcolor, out dotwidth, out aspoints);
-					if (actGraph.TryReadScaled(out tempz, out tempx, out tempy, out pointtype, graphbounds.Width))
+					if (actGraph.TryReadFirstPoint(out tempz, out tempx, out tempy, out pointtype, graphbounds.Width))
 					{
 						dotwidth = xymultiplier * dotwidth;
 						drawingpen.Color = graphcolor;
@@ -1203,7 +1203,7 @@ namespace melneNor
 							// counter or firstpoint, so the line joins across the gap.
 							if (tempx <= gd.maxX && tempx >= gd.minX)
 							{
-								Color cix = Color.Black;
+								Color pointcolor = Color.Black;
 								// Flags 0 and 3 draw in the series color. Flags 2 and 4 use the
 								// grid color only for dot series. Flag 7 always uses the grid
 								// color. Any other flag keeps black and the last dotsize.
@@ -1212,27 +1212,27 @@ namespace melneNor
 									case 0:	/* just another point */
 									case 3:
 										dotsize = dotwidth;
-										cix = graphcolor;
+										pointcolor = graphcolor;
 										break;
 									case 2:	// label
 									case 4:
 										if(aspoints)  
 										{
 											dotsize = dotwidth;
-											cix = gridcolor;
+											pointcolor = gridcolor;
 										}
 										else
 										{
 											dotsize = dotwidth;
-											cix = graphcolor;
+											pointcolor = graphcolor;
 										}
 										break;
 									case 7:	// label + line
 										dotsize = dotwidth;
-										cix = gridcolor;
+										pointcolor = gridcolor;
 										break;
 								}
-								drawingpen.Color = cix;
+								drawingpen.Color = pointcolor;
 
 								if (tempy > gd.maxY || tempy < gd.minY)  /* outside plotting region */
 								{
@@ -1247,7 +1247,7 @@ namespace melneNor
 										// Leaving the Y range: the first outside point is moved to
 										// where the segment from the last inside point crosses the
 										// top or bottom edge. The line then ends at the border.
-										getLabel(prevx,prevy,ref tempx,ref tempy,
+										getCrossing(prevx,prevy,ref tempx,ref tempy,
 											(tempy>gd.maxY)?gd.maxY:gd.minY);
 									}
 									else if (firstpoint)
@@ -1265,7 +1265,7 @@ namespace melneNor
 									// border instead of at the last drawn point.
 									if (counter != 0 && !aspoints)
 									{
-										getLabel(tempx,tempy,ref outx,ref outy,
+										getCrossing(tempx,tempy,ref outx,ref outy,
 											(outy>gd.maxY)?gd.maxY:gd.minY);
 										getPixelPosition(outx,outy,out intx,out inty);
 										lastx = intx;
@@ -1387,12 +1387,12 @@ namespace melneNor
 		}
 		#endregion
 
-		#region updateMinMax, SetMinMax, GetMinMax, fRubberBand, zoom
+		#region remapPointFlags, SetMinMax, GetMinMax, fRubberBand, zoom
 
 		/// <summary>
 		/// Remaps point flags in every series: 3 becomes 0 and 4 becomes 2.
 		/// </summary>
-		private void updateMinMax()
+		private void remapPointFlags()
 		{
 			for (int i=0; i<graphs.Count; i++)
 			{
@@ -1434,11 +1434,11 @@ namespace melneNor
 		{
 			// Returns the auto or manual limits, not the zoomed ones; GetZoom gives the range
 			// shown.
-			AxisSettings k = (fAuto) ? ad : dd;
-			x1 = k.minX;
-			x2 = k.maxX; 
-			y1 = k.minY;
-			y2 = k.maxY;
+			AxisSettings limits = (fAuto) ? ad : dd;
+			x1 = limits.minX;
+			x2 = limits.maxX; 
+			y1 = limits.minY;
+			y2 = limits.maxY;
 		}
 
 		private int minmax(int x, int igraphmin, int igraphmax)
@@ -2568,7 +2568,7 @@ namespace melneNor
 			public bool visibleNormal;
 			public bool visibleSpecial;
 
-			public GraphSeries(int gn, string t, DashStyle s, Color c, int size, bool circle, bool dyn)
+			public GraphSeries(int gn, string t, DashStyle s, Color c, int size, bool aspoints, bool dyn)
 			{
 				buffers = new ArrayList();
 				bufferCount = 0;
@@ -2580,7 +2580,7 @@ namespace melneNor
 				title = t;
 				dashStyle = s;
 				lineWidth = size;
-				asPoints = circle;
+				asPoints = aspoints;
 				color = c;
 				AddBuffer(0f);
 			}
@@ -2627,7 +2627,7 @@ namespace melneNor
 				points = asPoints;
 			}
 
-			public bool TryReadScaled(out float t, out float x, out float y, out char flag, int scale)
+			public bool TryReadFirstPoint(out float t, out float x, out float y, out char flag, int scale)
 			{
 				t = x = y = 0f;
 				flag = '\0';

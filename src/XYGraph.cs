@@ -86,7 +86,7 @@ namespace melneNor
 		private int rightMargin;
 		private int extraTopMargin;
 		private int minLeftMargin;
-		private int xlessrows, xrows, ylessrows, yrows;
+		private int xminDecade, xmaxDecade, yminDecade, ymaxDecade;
 		private float gridStartX, gridStartY, gridStepX, gridStepY;
 		private LineStore vertlines;
 
@@ -559,17 +559,17 @@ namespace melneNor
 		}
 
 		/// <summary>
-		/// Rounds a log axis out to whole decades. best is the exponent of the largest power of ten
-		/// at or below vxmin, and stays 0 when vxmin &lt; 1. lexpon is the exponent of the smallest
-		/// power of ten at or above vxmax, and stays 1 when nothing matched. Example: 3..250
-		/// becomes 1..1000, with best 0 and lexpon 3. The result tells whether one label per decade
-		/// fits in the axis length.
+		/// Rounds a log axis out to whole decades. minDecade is the exponent of the largest power of
+		/// ten at or below vxmin, and stays 0 when vxmin &lt; 1. maxDecade is the exponent of the
+		/// smallest power of ten at or above vxmax, and stays 1 when nothing matched. Example:
+		/// 3..250 becomes 1..1000, with minDecade 0 and maxDecade 3. The result tells whether one
+		/// label per decade fits in the axis length.
 		/// </summary>
-		private bool Gradlog (Graphics g, out int best, out int lexpon, ref float vxmin,
+		private bool Gradlog (Graphics g, out int minDecade, out int maxDecade, ref float vxmin,
 			ref float vxmax, ref int p1, ref int p2, bool direction)
 		{
-			best = 0;
-			lexpon = 1;
+			minDecade = 0;
+			maxDecade = 1;
 			int npixels = Math.Abs(p2 - p1);   /* pixel range of axis */
 			if (npixels == 0)
 			{
@@ -585,7 +585,7 @@ namespace melneNor
 			{
 				if (Math.Pow(10,i) <= vxmin)
 				{
-					best = i;
+					minDecade = i;
 					vxmin = (float)Math.Pow(10,i);
 					break;
 				}
@@ -595,17 +595,17 @@ namespace melneNor
 			{
 				if (Math.Pow(10,i) >= vxmax)
 				{
-					lexpon = i;
+					maxDecade = i;
 					vxmax = (float)Math.Pow(10,i);
 					break;
 				}
 			}
 			// Equal exponents would give a zero-width axis, so at least one decade is kept.
-			lexpon = (best == lexpon) ? lexpon+1 : lexpon;
+			maxDecade = (minDecade == maxDecade) ? maxDecade+1 : maxDecade;
 
 			int nintlabel = 0;
 
-			for (int i=best; i<=lexpon; i++)
+			for (int i=minDecade; i<=maxDecade; i++)
 			{
 				if (direction)
 				{
@@ -949,7 +949,7 @@ namespace melneNor
 
 			if (logx)
 			{
-				for (int k=xlessrows; k<xrows; k++)
+				for (int k=xminDecade; k<xmaxDecade; k++)
 				{
 					double expon;
 					for (expon = Math.Pow(10,k); expon < Math.Pow(10,k+1);
@@ -960,7 +960,7 @@ namespace melneNor
 						getPixelPosition(x,y, out intx, out inty);
 						if (intx >= px)
 						{
-							k = xrows;
+							k = xmaxDecade;
 							break;
 						}
 					}
@@ -974,7 +974,7 @@ namespace melneNor
 			}
 			if (logy)
 			{
-				for (int l=ylessrows; l<yrows; l++)
+				for (int l=yminDecade; l<ymaxDecade; l++)
 				{
 					double expon;
 					for (expon = Math.Pow(10,l); expon < Math.Pow(10,l+1); expon += Math.Pow(10,l))
@@ -984,7 +984,7 @@ namespace melneNor
 						getPixelPosition(x,y,out intx, out inty);
 						if (inty <= py )
 						{
-							l = yrows;
+							l = ymaxDecade;
 							break;
 						}
 					}
@@ -1074,11 +1074,11 @@ namespace melneNor
 
 				if (logx && customXLabels.Count == 0)
 				{
-					for	(int i=xlessrows; i<xrows; i++)
+					for	(int i=xminDecade; i<xmaxDecade; i++)
 					{
 						// Decade lines are spread evenly over the width, one division per decade.
-						intx = gd.xDivisions != 0 ? graphbounds.Width - (i-xlessrows)*graphbounds.Width/gd.xDivisions : 0;
-						intx = (i == xlessrows) ? intx-2 : intx-1;
+						intx = gd.xDivisions != 0 ? graphbounds.Width - (i-xminDecade)*graphbounds.Width/gd.xDivisions : 0;
+						intx = (i == xminDecade) ? intx-2 : intx-1;
 						graphics.DrawLine(drawingpen,intx+threedcorrection,
 							threedcorrection,intx+threedcorrection,graphbounds.Height+threedcorrection);
 
@@ -1130,10 +1130,10 @@ namespace melneNor
 				}
 				if (logy)
 				{
-					for (int i=ylessrows; i<yrows; i++)
+					for (int i=yminDecade; i<ymaxDecade; i++)
 					{
-						inty = gd.yDivisions != 0 ? graphbounds.Height - (i-ylessrows)*graphbounds.Height/gd.yDivisions : 0;
-						inty = (i == ylessrows) ? inty-2 : inty-1;
+						inty = gd.yDivisions != 0 ? graphbounds.Height - (i-yminDecade)*graphbounds.Height/gd.yDivisions : 0;
+						inty = (i == yminDecade) ? inty-2 : inty-1;
 						graphics.DrawLine(drawingpen, threedcorrection, inty+threedcorrection,
 							graphbounds.Width+threedcorrection,inty+threedcorrection);
 						for(double j=Math.Pow(10,i) + Math.Pow(10,i); j < Math.Pow(10,i+1);
@@ -1772,8 +1772,8 @@ namespace melneNor
 			int ypixend = graphbounds.Top;
 			if (logy)
 			{
-				Gradlog(g, out ylessrows, out yrows, ref gd.minY, ref gd.maxY, ref ypixstart, ref ypixend, true);
-				gd.yDivisions = yrows - ylessrows;
+				Gradlog(g, out yminDecade, out ymaxDecade, ref gd.minY, ref gd.maxY, ref ypixstart, ref ypixend, true);
+				gd.yDivisions = ymaxDecade - yminDecade;
 			}
 			else
 			{
@@ -1799,8 +1799,8 @@ namespace melneNor
 			int maxsteps;
 			if (logy)
 			{
-				Gradlog(g, out ylessrows, out yrows, ref gd.minY, ref gd.maxY, ref ypixstart, ref ypixend, true);
-				gd.yDivisions = yrows - ylessrows;
+				Gradlog(g, out yminDecade, out ymaxDecade, ref gd.minY, ref gd.maxY, ref ypixstart, ref ypixend, true);
+				gd.yDivisions = ymaxDecade - yminDecade;
 				graphbounds = new Rectangle(outputrect.Left + leftMargin, top,
 					outputrect.Width - (rightMargin + leftMargin), outputrect.Height - (bottom + top));
 				boundsbox = new Rectangle(graphbounds.Left - 1, graphbounds.Top - 1,
@@ -1814,18 +1814,18 @@ namespace melneNor
 				{
 					doLine(g, boundsbox.Left, boundsbox.Top - (fontheight + xymultiplier), ad.yLabel, 'l');
 				}
-				for (int i = ylessrows; i <= yrows; i++)
+				for (int i = yminDecade; i <= ymaxDecade; i++)
 				{
-					int ypos = gd.yDivisions != 0 ? graphbounds.Height - (i - ylessrows)*graphbounds.Height/gd.yDivisions : 0;
+					int ypos = gd.yDivisions != 0 ? graphbounds.Height - (i - yminDecade)*graphbounds.Height/gd.yDivisions : 0;
 					// The lowest decade lands exactly on the frame's bottom edge: boundsbox.Bottom
 					// equals graphbounds.Top + Height - 2. The other decades move up 1 pixel.
-					ypos = (i == ylessrows) ? ypos - 2 : ypos - 1;
+					ypos = (i == yminDecade) ? ypos - 2 : ypos - 1;
 					g.DrawLine(drawingpen, boundsbox.Left - 2*xymultiplier, ypos + graphbounds.Top,
 						boundsbox.Left, ypos + graphbounds.Top);
 					g.DrawLine(drawingpen, boundsbox.Right - 2*xymultiplier, ypos + graphbounds.Top,
 						boundsbox.Right, ypos + graphbounds.Top);
 					labelstring = string.Format("{0:F0}", Math.Pow(10, i));
-					if (i == ylessrows)
+					if (i == yminDecade)
 					{
 						doLine(g, boundsbox.Left - xymultiplier, (int)(ypos + graphbounds.Top - fontheight*0.6), labelstring, 'r');
 					}
@@ -1899,13 +1899,13 @@ namespace melneNor
 			// The log X axis takes precedence, so custom X labels are ignored while it is on.
 			if (logx)
 			{
-				Gradlog(g, out xlessrows, out xrows, ref gd.minX, ref gd.maxX, ref xpixstart, ref xpixend, false);
-				gd.xDivisions = xrows - xlessrows;
-				for (int i = xlessrows; i <= xrows; i++)
+				Gradlog(g, out xminDecade, out xmaxDecade, ref gd.minX, ref gd.maxX, ref xpixstart, ref xpixend, false);
+				gd.xDivisions = xmaxDecade - xminDecade;
+				for (int i = xminDecade; i <= xmaxDecade; i++)
 				{
-					int xpos = gd.xDivisions != 0 ? (i - xlessrows)*graphbounds.Width/gd.xDivisions : 0;
-					xpos = (i == xlessrows) ? xpos - 1 : xpos;
-					xpos = (i == xrows) ? xpos - 2 : xpos;
+					int xpos = gd.xDivisions != 0 ? (i - xminDecade)*graphbounds.Width/gd.xDivisions : 0;
+					xpos = (i == xminDecade) ? xpos - 1 : xpos;
+					xpos = (i == xmaxDecade) ? xpos - 2 : xpos;
 					g.DrawLine(drawingpen, xpos + graphbounds.Left, boundsbox.Bottom,
 						xpos + graphbounds.Left, boundsbox.Bottom + 2*xymultiplier);
 					g.DrawLine(drawingpen, xpos + graphbounds.Left, boundsbox.Top,

@@ -500,7 +500,7 @@ namespace melneNor
 						}
 						// Vertical labels are limited to 40% of the axis and horizontal ones to
 						// 50%, so labels keep gaps between them.
-						double percentspaceused = (double)nintlabel/(double)npixels; 
+						double percentspaceused = (double)nintlabel/npixels; 
 						if (percentspaceused <= (direction ? 0.4 : 0.5))
 						{
 							// Coverage is at most 1. The second term peaks at 2 when labels use
@@ -1348,8 +1348,7 @@ namespace melneNor
 			}
 			drawingpen.Width = 1;
 			drawingpen.DashStyle = DashStyle.Solid;
-			Image plotimage = xbm;
-			g.DrawImage(plotimage,graphbounds.Left,graphbounds.Top);
+			g.DrawImage(xbm,graphbounds.Left,graphbounds.Top);
 			graphics.Dispose();
 			Cursor.Current = mouseCursor;
 		}
@@ -1543,9 +1542,6 @@ namespace melneNor
 			if (logx)
 			{
 				vxmin = vxmin < 1 ? 1 : vxmin;
-			}
-			if (logx)
-			{
 				vxmax = vxmax < 10 ? 10 : vxmax;
 			}
 			gd.minX = vxmin;
@@ -1748,8 +1744,8 @@ namespace melneNor
 			}
 
 			xymultiplier = 1;
-			int bottom = classiclabels ? 10 + fontheight*2 : 10 + fontheight;
-			rightMargin = 20;
+			int bottom = classiclabels ? bottommargin + fontheight*2 : bottommargin + fontheight;
+			rightMargin = rightmargin;
 			int top = outputrect.Top + xymultiplier*(extraTopMargin + 1);
 
 			string labelstring = string.Format("{0:F" + gd.yDigits.ToString() + "}", gd.maxY);
@@ -2129,17 +2125,11 @@ namespace melneNor
 			if (logx)
 			{
 				graph.minX = graph.minX < 1 ? 1 : graph.minX;
-			}
-			if (logx)
-			{
 				graph.maxX = graph.maxX < 10 ? 10 : graph.maxX;
 			}
 			if (logy)
 			{
 				graph.minY = graph.minY < 1 ? 1 : graph.minY;
-			}
-			if (logy)
-			{
 				graph.maxY = graph.maxY < 10 ? 10 : graph.maxY;
 			}
 		}
@@ -2631,8 +2621,7 @@ namespace melneNor
 			{
 				t = x = y = 0f;
 				flag = '\0';
-				int total = GetCount();
-				if (total == 0)
+				if (GetCount() == 0)
 				{
 					return false;
 				}
